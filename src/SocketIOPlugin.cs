@@ -143,9 +143,9 @@ namespace SocketIOForUnity {
 
         public void Close() {
 
-            // The static field keeps the closed socket, so a later Connect returns it instead of
-            // opening a new one.
             _socket.Close();
+
+            _socket = null;
 
         }
 
