@@ -28,8 +28,8 @@ public class SocketIOPluginTests : IDisposable {
     }
 
     public void Dispose() {
-        _plugin.Close();
         _server.Kill();
+        _plugin.Close();
     }
 
     /// <summary>
